@@ -237,11 +237,11 @@ public class ChestManager : MonoBehaviour
 
     public ChestContentDetail GetAdditionCard(ChestType t)
     {
-        // Picks random item types until it finds one that is not a chest, hero or technology.
+        // Picks random item types until it finds one that is not a chest, hero, technology or tool.
         List<ItemType> types = ((ItemType[])Enum.GetValues(typeof(ItemType))).ToList();
 
         ItemType type = Utils.GetRandom(types);
-        while (type == ItemType.Chest || type == ItemType.Hero || type == ItemType.Technology)
+        while (type == ItemType.Chest || type == ItemType.Hero || type == ItemType.Technology || type == ItemType.Tool)
         {
             type = Utils.GetRandom(types);
         }
@@ -254,9 +254,9 @@ public class ChestManager : MonoBehaviour
                 ChestContentDetail detail = new ChestContentDetail();
                 detail.itemId = i.itemId;
                 detail.count = i.num.GetRandomValue();
-                break;
+                return detail;
             case ItemType.Turret:
-                break;
+                return new ChestContentDetail {itemId = ItemManager.GetRandomTurret(GetTurretRarity(setting.turrets)).id, count = 1};
         }
 
         return null;

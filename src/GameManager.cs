@@ -35,7 +35,7 @@ public class GameManager : MonoBehaviour
     public Transform SpawnPoint => _map.ways[0].SpawnPoint;
 
     public int DamageMultiple => TimeManager.RemainingTime("DoubleDamage") > 0 ? 2 : 1;
-    public int IncomeMultiple => TimeManager.RemainingTime("DoubleDamage") > 0 ? 2 : 1;
+    public int IncomeMultiple => TimeManager.RemainingTime("DoubleIncome") > 0 ? 2 : 1;
 
     public bool IsStart => _startGame;
 
@@ -461,7 +461,7 @@ public class GameManager : MonoBehaviour
         {
             yield return new WaitForSeconds(0.1f);
 
-            DialogManager.share.OpenChest(_levelData.IsLastLevel ? ChestType.Level20 : ChestType.Level15);
+            DialogManager.share.OpenChest(_levelData.IsLastLevel ? ChestType.Level20 : ChestType.Boss1);
         }
 
         // Turrets are saved after the slot is unlocked, so whatever is saved includes the newly

@@ -20,10 +20,13 @@ public class OpenChestPanel : PanelBase
     Chest _chest;
     int _index;
     GameObject _currentCard;
+    ChestType _type;
 
     public void InitWithChestType(ChestType t) {
         SoundManager.share.PlaySound("ChestPopup");
         _index = 0;
+        _type = t;
+        additionButton.gameObject.SetActive(true);
         // Items are granted here at once, before any card is shown, so closing early loses
         // nothing.
         _contents = ChestManager.inst.CalculateChestContent(t);
@@ -156,7 +159,12 @@ public class OpenChestPanel : PanelBase
     public void AdditionCardClick() {
         SoundManager.PlayButton();
         PlatformAssistant.inst.PlayVideo(()=> {
-
+            // The extra card is granted at once and joins the grid of the other cards.
+            var content = ChestManager.inst.GetAdditionCard(_type);
+            ItemManager.GetItem(content.itemId).Amount += content.count;
+            _contents.Add(content);
+            InitCardGroup();
+            additionButton.gameObject.SetActive(false);
         });
     }
     

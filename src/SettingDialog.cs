@@ -47,6 +47,7 @@ public class SettingDialog : DialogBase
 
     public void HighFpsSwitchClick(bool isOn) {
         SaveData.HighFps = isOn;
+        Application.targetFrameRate = isOn ? 60 : 30;
     }
 
     public void ShowDamageSwitchClick(bool isOn) {

@@ -17,6 +17,7 @@ public class SplashScene : MonoBehaviour
     void Start()
     {
         SetDesignContentScale();
+        Application.targetFrameRate = SaveData.HighFps ? 60 : 30;
         Invoke("GoLoading", 0.1f);
     }
 

@@ -82,15 +82,15 @@ public class TurretInfoDialog : DialogBase
     }
 
     public void UpgradeBtnClick() {
-        // Lv rises before the cost is deducted, so UpgradeConsume is read at the new level. The
-        // tracked cost is the value read after the deduction.
-        _item.Lv++;
+        // The cost of the current level, the one CanUpgrade checked, is charged and tracked
+        // before Lv rises.
         _item.Amount -= _item.UpgradeConsume.cards;
         ItemManager.Units -= _item.UpgradeConsume.units;
+        TrackingManager.GetInstance().CostCurrency(ConsumableItemType.Unit.ToString(), $"Upgrade Turret {_item.displayName}", _item.UpgradeConsume.units);
+        _item.Lv++;
         InitWithProfile(_item);
         GuideManager.inst.FinishGuide(4);
         TrackingManager.GetInstance().LevelUp(_item);
-        TrackingManager.GetInstance().CostCurrency(ConsumableItemType.Unit.ToString(), $"Upgrade Turret {_item.displayName}", _item.UpgradeConsume.units);
 
 
     }

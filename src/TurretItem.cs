@@ -63,11 +63,11 @@ public class TurretItem : GameItem
 
     //当前基础属性
     public TurretPropertyList CurrentBaseProperties =>
-        Lv < propertiesList.Count ? propertiesList[Lv - 1] : new TurretPropertyList();
+        Lv <= propertiesList.Count ? propertiesList[Lv - 1] : new TurretPropertyList();
 
-    //下级基础属性
+    //下级基础属性，满级时为当前属性
     public TurretPropertyList NextBaseProperties =>
-        Lv < propertiesList.Count ? propertiesList[Lv] : new TurretPropertyList();
+        Lv < propertiesList.Count ? propertiesList[Lv] : CurrentBaseProperties;
 
     //当前总攻击力
     public int CombatPower => (int) (

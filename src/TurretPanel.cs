@@ -31,6 +31,8 @@ public class TurretPanel : PanelBase
     private void Awake()
     {
         inst = this;
+        builder.GetComponent<Button>().onClick.AddListener(() => DialogManager.share.ShowToolDialog(ToolItemType.Builder));
+        location.GetComponent<Button>().onClick.AddListener(() => DialogManager.share.ShowToolDialog(ToolItemType.Location));
     }
 
     void Update()

@@ -1,0 +1,7 @@
+public enum ConsumableItemType
+{
+    Gem,
+    Unit,
+    Coin,
+    TechFragment
+}

@@ -1,0 +1,9 @@
+public enum ItemType
+{
+    Consumable,
+    Turret,
+    Chest,
+    Hero,
+    Technology,
+    Tool
+}

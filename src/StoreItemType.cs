@@ -1,0 +1,6 @@
+public enum StoreItemType
+{
+    Gem,
+    Unit,
+    TechFragment
+}

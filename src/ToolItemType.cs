@@ -1,0 +1,5 @@
+public enum ToolItemType
+{
+    Builder,
+    Location
+}

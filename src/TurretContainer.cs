@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class TurretContainer : MonoBehaviour
+{
+    public TurretPlate[] plates;
+}
