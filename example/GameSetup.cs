@@ -194,6 +194,10 @@ public static class GameSetup
         guide.guides[6] = Label("Guide6", root, "升级建造师").gameObject;
         guide.guides[7] = Label("Guide7", root, "自动合成").gameObject;
         guide.guides[8] = Label("Guide8", root, "选择炮塔").gameObject;
+        foreach (var hint in guide.guides)
+        {
+            hint?.SetActive(false);
+        }
 
         Obj("PlatformAssistant", root).AddComponent<PlatformAssistant>();
 
