@@ -448,6 +448,7 @@ public static class GameSetup
         tagPrefab.AddComponent<LevelTag>().levelText = Label("LevelTagText", tagPrefab.transform);
         panel.levelTagPrefab = tagPrefab;
         panel.fightBossBtn = Btn("FightBoss", t, panel, "FightBoss").gameObject;
+        Label("FightBossText", panel.fightBossBtn.transform, "挑战BOSS");
         panel.fightBossBtn.SetActive(false);
         panel.failedTag = Label("FailedTag", t, "失败").transform;
         panel.failedTag.gameObject.SetActive(false);
@@ -668,12 +669,14 @@ public static class GameSetup
         slot.group = slot.gameObject.AddComponent<CanvasGroup>();
         slot.slotImage = Obj("SlotImage", slot.transform).transform;
         slot.confirmButton = Btn("UnlockSlotConfirm", slot.transform);
+        Label("UnlockSlotTitle", slot.transform, "解锁新炮位");
         manager.unlockSlotPanel = slot.gameObject;
 
         var turret = UiObj("UnlockNewTurretPanel", canvas, false).AddComponent<UnlockNewTurretPanel>();
         turret.group = turret.gameObject.AddComponent<CanvasGroup>();
         turret.turretImage = Obj("TurretImage", turret.transform).AddComponent<Image>();
         turret.confirmButton = Btn("UnlockTurretConfirm", turret.transform);
+        Label("UnlockTurretTitle", turret.transform, "解锁新炮塔");
         manager.unlockTurretPanel = turret.gameObject;
     }
 
