@@ -619,35 +619,8 @@ public static class GameSetup
         Btn("LocationClose", t, location, "CloseBtnClick");
         manager.turretLocationDialog = location.gameObject;
 
-        var damage = UiObj("DoubleDamageDialog", canvas, false).AddComponent<DoubleDamageDialog>();
-        t = damage.transform;
-        damage.durationText = Label("DamageDuration", t);
-        damage.videoButton = Btn("DamageVideo", t, damage, "Click");
-        damage.btnText = Label("DamageVideoText", damage.videoButton.transform);
-        damage.bonusText = Label("DamageBonus", t);
-        damage.processBar = Obj("DamageProcess", t).AddComponent<Slider>();
-        damage.tags = Tags("DamageTag", t, 3);
-        damage.maxDuration = 3600;
-        damage.videoIncreaseDuration = 600;
-        damage.gemBonus = 10;
-        damage.videoTimesForBonus = 3;
-        Btn("DamageClose", t, damage, "Close");
-        manager.doubleDamageDialog = damage.gameObject;
-
-        var income = UiObj("DoubleIncomeDialog", canvas, false).AddComponent<DoubleIncomeDialog>();
-        t = income.transform;
-        income.durationText = Label("IncomeDuration", t);
-        income.videoButton = Btn("IncomeVideo", t, income, "Click");
-        income.btnText = Label("IncomeVideoText", income.videoButton.transform);
-        income.bonusText = Label("IncomeBonus", t);
-        income.processBar = Obj("IncomeProcess", t).AddComponent<Slider>();
-        income.tags = Tags("IncomeTag", t, 3);
-        income.maxDuration = 3600;
-        income.videoIncreaseDuration = 600;
-        income.gemBonus = 10;
-        income.videoTimesForBonus = 3;
-        Btn("IncomeClose", t, income, "Close");
-        manager.doubleIncomeDialog = income.gameObject;
+        manager.doubleDamageDialog = BoostDialog<DoubleDamageDialog>(canvas, "Damage");
+        manager.doubleIncomeDialog = BoostDialog<DoubleIncomeDialog>(canvas, "Income");
 
         var setting = UiObj("SettingDialog", canvas, false).AddComponent<SettingDialog>();
         setting.soundSwitch = Switch("SoundSwitch", setting, "SoundSwitchClick");
@@ -678,6 +651,31 @@ public static class GameSetup
         turret.confirmButton = Btn("UnlockTurretConfirm", turret.transform);
         Label("UnlockTurretTitle", turret.transform, "解锁新炮塔");
         manager.unlockTurretPanel = turret.gameObject;
+    }
+
+    /// <summary>
+    /// The double damage and double income dialogs hold the same fields.
+    /// </summary>
+    static GameObject BoostDialog<T>(Transform canvas, string prefix) where T : DialogBase
+    {
+        var dialog = UiObj("Double" + prefix + "Dialog", canvas, false).AddComponent<T>();
+        dynamic d = dialog;
+        var t = dialog.transform;
+        d.durationText = Label(prefix + "Duration", t);
+        var video = Btn(prefix + "Video", t, dialog, "Click");
+        d.videoButton = video;
+        d.btnText = Label(prefix + "VideoText", video.transform);
+        d.bonusText = Label(prefix + "Bonus", t);
+        var bar = Obj(prefix + "Process", t).AddComponent<Slider>();
+        bar.maxValue = 3;
+        d.processBar = bar;
+        d.tags = Tags(prefix + "Tag", t, 3);
+        d.maxDuration = 3600;
+        d.videoIncreaseDuration = 600;
+        d.gemBonus = 10;
+        d.videoTimesForBonus = 3;
+        Btn(prefix + "Close", t, dialog, "Close");
+        return dialog.gameObject;
     }
 
     static SettingSwitch Switch(string name, SettingDialog dialog, string method)
