@@ -248,10 +248,10 @@ public static class GameSetup
         {
             item.upgradeConsumes.Add(new TurretUpgradeConsume {cards = lv, units = 20 * lv});
             var list = new TurretPropertyList {lv = lv};
-            list[TurretPropertyType.Damage] = new TurretPropertyValue(TurretPropertyType.Damage, 10 * power + 5 * (lv - 1)) {isDisplay = true};
-            list[TurretPropertyType.ShootSpeed] = new TurretPropertyValue(TurretPropertyType.ShootSpeed, 2) {isDisplay = true};
-            list[TurretPropertyType.ShootDistance] = new TurretPropertyValue(TurretPropertyType.ShootDistance, 3.5f) {isDisplay = true};
-            list[TurretPropertyType.CritRate] = new TurretPropertyValue(TurretPropertyType.CritRate, 10) {isDisplay = true};
+            list._properties.Add(new TurretPropertyValue(TurretPropertyType.Damage, 10 * power + 5 * (lv - 1)) {isDisplay = true});
+            list._properties.Add(new TurretPropertyValue(TurretPropertyType.ShootSpeed, 2) {isDisplay = true});
+            list._properties.Add(new TurretPropertyValue(TurretPropertyType.ShootDistance, 3.5f) {isDisplay = true});
+            list._properties.Add(new TurretPropertyValue(TurretPropertyType.CritRate, 10) {isDisplay = true});
             list[TurretPropertyType.CritDamage] = new TurretPropertyValue(TurretPropertyType.CritDamage, 50);
             item.propertiesList.Add(list);
         }
