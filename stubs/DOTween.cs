@@ -189,10 +189,15 @@ namespace DG.Tweening
         public static Tweener DOScale(this Transform target, float endValue, float duration)
             => target.DOScale(new Vector3(endValue, endValue, endValue), duration);
 
-        /// <summary>Moves the position in numJumps arcs of height jumpPower to endValue.</summary>
-        public static Tweener DOJump(this Transform target, Vector3 endValue, float jumpPower, int numJumps, float duration)
-            => new Tweener(target, () => target.position, v => target.position = v, endValue, duration)
-            { jumpPower = jumpPower, numJumps = Math.Max(1, numJumps) };
+        /// <summary>Moves the position in numJumps arcs of height jumpPower to endValue. A Sequence, as
+        /// DOTween's is, so SetSpeedBased has no effect on it.</summary>
+        public static Sequence DOJump(this Transform target, Vector3 endValue, float jumpPower, int numJumps, float duration)
+        {
+            var s = DOTween.Sequence();
+            s.target = target;
+            return s.Append(new Tweener(target, () => target.position, v => target.position = v, endValue, duration)
+                { jumpPower = jumpPower, numJumps = Math.Max(1, numJumps), ease = Ease.Linear });
+        }
 
         /// <summary>Adds byValue to the local position over time, frame by frame, so it blends with other moves.</summary>
         public static Tweener DOBlendableLocalMoveBy(this Transform target, Vector3 byValue, float duration)
