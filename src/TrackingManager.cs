@@ -57,6 +57,7 @@ public class TrackingManager
 
     public void LevelUp(TurretItem item)
     {
+        UmengTrack.LevelUpTrack(item.Lv);
         TrackValue(new Dictionary<string, object> {{"event", "turret_level_up"}, {"id", item.id}, {"value", item.Lv}});
     }
 

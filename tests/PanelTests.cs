@@ -352,6 +352,7 @@ public class PanelTests
         game.Do("tap Upgrade");
         Sent(game, "{'event':'cost_currency','type':'Unit','reason':'Upgrade Turret Type_1 Common','value':40}", true);
         Sent(game, "{'event':'turret_level_up','id':'Type_1_Common','value':2}", true);
+        Assert.Contains("[java] UmengTrack.TrackLevelUp 2", game.Log);
         game.Do("tap InfoClose", "tap TurretPanelReturn");
 
         // No turret: the level is lost; then won with one.
