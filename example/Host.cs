@@ -104,7 +104,7 @@ public static class Host
     }
 
     /// <summary>
-    /// Prints each active Text, then the turrets on the board.
+    /// Prints each active Text, then the board: locked places, slots showing their arrow, turrets.
     /// </summary>
     public static void Show()
     {
@@ -119,7 +119,7 @@ public static class Host
         }
 
         var board = GameManager.share.GetAllTowerPlates()
-            .Select(p => p.name + (p.IsLocked ? "[locked]" : "") + "=" + (p.Target ? p.Target.Type + " Lv." + p.Target.Lv : "-"));
+            .Select(p => p.name + (p.IsLocked ? "[locked]" : "") + (p is TurretSlot s && s.arrow.activeSelf ? "[arrow]" : "") + "=" + (p.Target ? p.Target.Type + " Lv." + p.Target.Lv : "-"));
         EngineHost.Log("board: " + string.Join(" ", board));
     }
 }
