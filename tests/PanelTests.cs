@@ -229,7 +229,7 @@ public class PanelTests
         Assert.Equal(shown.Count + 1, grid().Length);
         Assert.False(On("AdditionCard"));
         var extra = TestGame.Active("Cards").GetComponentsInChildren<CardBase>().Last();
-        var got = Assert.Single(before.Keys.Where(t => t.Amount != before[t]));
+        var got = Assert.Single(before.Keys, t => t.Amount != before[t]);
         Assert.Equal(got.displayName, extra.nameText.text);
         Assert.Equal("x" + (got.Amount - before[got]), extra.countText.text);
 
