@@ -38,6 +38,9 @@ public static class Host
             case "tap" when words.Length == 2:
                 Tap(words[1]);
                 break;
+            case "tap" when words.Length == 3 && int.TryParse(words[2], out var nth):
+                Tap(words[1], nth);
+                break;
             case "drag" when words.Length == 3:
                 Drag(words[1], words[2]);
                 break;
@@ -60,9 +63,12 @@ public static class Host
         return true;
     }
 
-    public static void Tap(string name)
+    /// <summary>
+    /// Taps the nth (from 1) active button named NAME, in the order that the screen lists them.
+    /// </summary>
+    public static void Tap(string name, int nth = 1)
     {
-        var button = Object.FindObjectsOfType<Button>().FirstOrDefault(b => b.name == name);
+        var button = Object.FindObjectsOfType<Button>().Where(b => b.name == name).ElementAtOrDefault(nth - 1);
         if (button == null)
         {
             EngineHost.Log("no active button named " + name);
@@ -104,10 +110,11 @@ public static class Host
     }
 
     /// <summary>
-    /// Prints each active Text, then the board: locked places, slots showing their arrow, turrets.
+    /// Prints the active scene's name, each active Text, then the board: locked places, slots showing their arrow, turrets.
     /// </summary>
     public static void Show()
     {
+        EngineHost.Log("scene: " + UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
         foreach (var text in Object.FindObjectsOfType<Text>())
         {
             EngineHost.Log(text.name + ": " + text.text);

@@ -18,12 +18,6 @@ public class PanelTests
     static Button Btn(string name) => Object.FindObjectsOfType<Button>().First(b => b.name == name);
 
     // Taps the turret panel's card of the item, one frame.
-    static void Card(TestGame game, string displayName)
-    {
-        Object.FindObjectsOfType<Button>().First(b => b.GetComponent<TurretCard>()?.nameText.text == displayName).onClick.Invoke();
-        game.Run(0.04f);
-    }
-
     [Fact]
     public void J10_TurretPanelCardsInfoSelectAndUpgrade()
     {
@@ -43,7 +37,7 @@ public class PanelTests
         Assert.Equal(0, Time.timeScale);
         Assert.All(ItemManager.inst.Turrets.Keys, t => Assert.Equal(3, TestGame.Active("Cards_" + t).GetComponentsInChildren<TurretCard>().Length));
 
-        Card(game, "Type_1 Rare");
+        game.Do("tap TurretCard(Clone) 2");
         Assert.Equal("Type_1 Rare", TestGame.Text("InfoTitle"));
         var info = TestGame.Active("TurretInfoDialog");
         var bars = info.GetComponentsInChildren<TurretBasePropertyBar>();
@@ -78,12 +72,18 @@ public class PanelTests
         rare.Lv = 5;
         ItemManager.Units = 1000;
         rare.Amount = 99;
-        Card(game, "Type_1 Rare");
+        game.Do("tap TurretCard(Clone) 2");
         Assert.Equal("已满级", TestGame.Text("UpgradeText"));
         Assert.False(Btn("Upgrade").interactable);
         Assert.Equal(4, TestGame.Active("TurretInfoDialog").GetComponentsInChildren<TurretBasePropertyBar>().Length);
         game.Do("tap InfoClose", "tap TurretPanelReturn");
         Assert.Equal(1, Time.timeScale);
+
+        // The replaced turret hits with the Rare's damage: 40 at Lv.5, +20 % unlocked at Lv.3, times its own Lv.3.
+        game.Run(2);
+        var numbers = TestGame.Active("DamageTexts").GetComponentsInChildren<DamageText>();
+        Assert.NotEmpty(numbers);
+        Assert.All(numbers, n => Assert.Contains(n.damageText.text, new[] {"144", "216"}));
     }
 
     // Taps the chest panel until every card is revealed and the grid shows.
@@ -348,8 +348,7 @@ public class PanelTests
         Sent(game, "{'event':'video_start','desc':'FreeGems'}");
         Sent(game, "{'event':'video_end','desc':'FreeGems','value':1}", true);
         game.Do("tap ShopPanelReturn", "tap TurretBtn");
-        Card(game, "Type_1 Common");
-        game.Do("tap Upgrade");
+        game.Do("tap TurretCard(Clone)", "tap Upgrade");
         Sent(game, "{'event':'cost_currency','type':'Unit','reason':'Upgrade Turret Type_1 Common','value':40}", true);
         Sent(game, "{'event':'turret_level_up','id':'Type_1_Common','value':2}", true);
         Assert.Contains("[java] UmengTrack.TrackLevelUp 2", game.Log);
