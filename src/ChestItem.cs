@@ -89,7 +89,7 @@ public class ChestItem : GameItem
     /// Only a chest with price 0 can be sold out; a priced chest stays on sale once its free uses
     /// run out.
     /// </summary>
-    public bool SoldOut => price == 0 && RemainingFreeTimes == 0;
+    public bool SoldOut => price == 0 && RemainingFreeTimes <= 0;
 
     [BoxGroup("Split/Right/宝箱内容设置")]
     [HideLabel]

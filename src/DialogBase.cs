@@ -7,7 +7,8 @@ using Action = System.Action;
 public class DialogBase : MonoBehaviour
 {
     private Animator _animator;
-    private float _timeScale;
+    private static float _timeScale;
+    private static int _openDialogs;
     private Transform _dialog;
 
     protected void Awake()
@@ -18,10 +19,13 @@ public class DialogBase : MonoBehaviour
 
     protected void OnEnable()
     {
-        // Drawn on top of its siblings. The game is paused and the previous time scale is kept to
-        // restore on close.
+        // Drawn on top of its siblings. The game is paused; the first open dialog keeps the previous
+        // time scale, and the last one to close restores it.
         transform.SetAsLastSibling();
-        _timeScale = Time.timeScale;
+        if (_openDialogs++ == 0)
+        {
+            _timeScale = Time.timeScale;
+        }
         Time.timeScale = 0;
     }
 
@@ -32,7 +36,10 @@ public class DialogBase : MonoBehaviour
         {
             DialogManager.share.CloseDialog();
         }
-        Time.timeScale = _timeScale;
+        if (--_openDialogs == 0)
+        {
+            Time.timeScale = _timeScale;
+        }
         if (_dialog != null)
         {
             _dialog.localScale = Vector3.one;

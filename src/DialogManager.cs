@@ -143,8 +143,7 @@ public class DialogManager : MonoBehaviour
     public void OpenChest(ChestType t)
     {
         if (openChestPanel == null || openChestPanel.activeInHierarchy) return;
-        // The chest and unlock panels blur nothing, yet on disable they still call CloseDialog;
-        // the clamp at zero absorbs that extra call.
+        // The chest and unlock panels blur nothing, and closing them releases no blur.
         openChestPanel.GetComponent<OpenChestPanel>().InitWithChestType(t);
         openChestPanel.SetActive(true);
     }

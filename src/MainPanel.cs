@@ -152,15 +152,14 @@ public class MainPanel : MonoBehaviour
         }
 
         // 消失
-        foreach (LevelTag t in _levelTags)
+        foreach (LevelTag t in _levelTags.ToArray())
         {
-            // Removing from the list inside foreach breaks the enumerator, so the loop stops right
-            // after, and at most one stale tag leaves per call.
-            if (t.levelId < curLevel - 2 || t.levelId > curLevel + 2)
+            // Every tag outside the window or the current chapter leaves; the loop runs over a copy
+            // of the list it removes from.
+            if (t.levelId < curLevel - 2 || t.levelId > curLevel + 2 || t.levelId < chapter.from || t.levelId > chapter.to)
             {
                 _levelTags.Remove(t);
                 t.Disappear();
-                break;  // 危
             }
         }
         

@@ -35,8 +35,7 @@ public class OpenChestPanel : PanelBase
             if (item) {
                 item.Amount += content.count;
             }
-            // item is dereferenced even when the check above failed.
-            if (item.itemType == ItemType.Consumable)
+            if (item && item.itemType == ItemType.Consumable)
             {
                 var consumableItemType = ItemManager.inst.Consumables.Values.ToList().Find(x => x.id == item.id).type;
                 TrackingManager.GetInstance().GetCurrency(consumableItemType.ToString(), $"Get From Chest {t}", content.count);

@@ -56,7 +56,7 @@ public class PlatformAssistant : MonoBehaviour
     //播放视频
     public void PlayVideo(Action callback = null)
     {
-        if (IsVideoReady == true)
+        if (IsVideoReady == false)
             return;
         _videoCallback = callback;
 

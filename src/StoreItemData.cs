@@ -113,7 +113,7 @@ public class StoreItemData : MonoBehaviour
     /// </summary>
     public bool SoldOut
     {
-        get { return price == 0 && RemainingFreeTimes == 0; }
+        get { return price == 0 && RemainingFreeTimes <= 0; }
     }
 
 }

@@ -17,8 +17,8 @@ public class TurretSlotSaved
 
     public bool IsLocked
     {
-        // An unsaved slot reads as locked and new.
-        get { return ES3.Load<bool>("Slot_IsLocked_" + _index, true); }
+        // An unsaved slot reads as new, and as locked from 1 to 7, as TurretSlot reads it.
+        get { return ES3.Load<bool>("Slot_IsLocked_" + _index, _index > 0 && _index <= 7); }
         set { ES3.Save<bool>("Slot_IsLocked_" + _index, value); }
     }
     

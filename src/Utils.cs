@@ -43,7 +43,8 @@ public static class Utils
         {
             // For 1500000, symbol 3 is the first with 1000^3 above it, giving 1500000 / 1000^2 =
             // 1.5 and "1.5M".
-            if (Math.Abs(data) < Math.Pow(step, symbol))
+            // NaN and infinity have no unit, so they are returned as they are.
+            if (double.IsNaN(data) || double.IsInfinity(data) || Math.Abs(data) < Math.Pow(step, symbol))
             {
                 return Math.Round(data / Math.Pow(step, symbol - 1), decimalPlaces) + numberSymbols[symbol - 1];
             }

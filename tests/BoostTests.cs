@@ -69,7 +69,10 @@ public class BoostTests
         Assert.True(Shown("DamageTag0"));
         Assert.False(Shown("DamageTag1"));
         Assert.Equal(2, GameManager.share.DamageMultiple);
-        game.Do("tap DamageClose");
+        // Play resumes only when the last open dialog closes, whichever closes first.
+        game.Do("tap Setting", "tap DamageClose");
+        Assert.Equal(0f, Time.timeScale);
+        game.Do("tap SettingClose");
         Assert.Equal(1f, Time.timeScale);
 
         // Damage 10 at Lv.1, doubled: 20, or 30 on a crit.

@@ -20,6 +20,8 @@ public class HelperTests
         Assert.Equal("1.23K", Utils.ConvertToSymbol(1234.5678));
         Assert.Equal("1.5M", Utils.ConvertToSymbol(1500000));
         Assert.Equal("1AA", Utils.ConvertToSymbol(1e15));
+        Assert.Equal(double.NaN.ToString(), Utils.ConvertToSymbol(double.NaN));
+        Assert.Equal(double.PositiveInfinity.ToString(), Utils.ConvertToSymbol(double.MaxValue * 2));
 
         Assert.Null(Utils.GetRandom<string>(null));
         Assert.Null(new List<string>().GetRandom());

@@ -86,6 +86,16 @@ public class PlayTests
     }
 
     [Fact]
+    public void J2_LosingTheChaptersFirstLevelKeepsOnlyThePreviousChaptersTags()
+    {
+        using var game = At(13).Play();
+        GameManager.share.Defeat();
+        game.Run(2);
+        Assert.Equal(new[] {"10", "11", "12"},
+            UnityEngine.Object.FindObjectsOfType<LevelTag>().Select(t => t.levelText.text).OrderBy(s => s));
+    }
+
+    [Fact]
     public void J2_WinningTheChaptersLastLevelLoadsTheNextMapWithTheBoard()
     {
         using var game = At(12).Play();

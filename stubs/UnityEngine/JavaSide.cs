@@ -89,7 +89,10 @@ namespace UnityEngine
             {
                 switch (method)
                 {
-                    case "LoadVideo": Line(obj.className, method, args); return null;
+                    case "LoadVideo":
+                        Line(obj.className, method, args);
+                        EngineHost.Post(() => UnitySendMessage("PlatformAssistant", "OnVideoReady", "true"));
+                        return null;
                     case "PlayVideo":
                         Line(obj.className, method, args);
                         EngineHost.Post(() => UnitySendMessage("PlatformAssistant", "OnPlayVideoCallback", ""));
