@@ -107,6 +107,12 @@ public class PanelTests
         game.Run(0.04f);
         game.Do("tap ShopBtn");
         Assert.Equal(0, Time.timeScale);
+        // Play resumes only when the last open panel closes, whichever closes first.
+        game.Do("tap TurretBtn", "tap ShopPanelReturn");
+        Assert.Equal(0, Time.timeScale);
+        game.Do("tap TurretPanelReturn");
+        Assert.Equal(1, Time.timeScale);
+        game.Do("tap ShopBtn");
 
         // Store item: the first claim is free, then one by video each cooldown, three a day.
         game.Do("tap free_gemsGet");
