@@ -66,7 +66,7 @@ public class DoubleDamageDialog : DialogBase
 
     public void Click()
     {
-        // The time is added to EndTime, which reads as now once it has passed.
+        // The time is added to EndTime, even if EndTime has already passed.
         DateTime dt = EndTime.AddSeconds(videoIncreaseDuration);
         TimeSpan backTime = dt - DateTime.Now;
         if (backTime.TotalSeconds > maxDuration)

@@ -57,7 +57,7 @@ public class DoubleIncomeDialog : DialogBase
 
     public void Click()
     {
-        // Extends from the current end time, which reads as now once it has passed.
+        // Extends from the current end time rather than from now.
         var nextTime = EndTime.AddSeconds(videoIncreaseDuration);
         var timeSpan = nextTime - DateTime.Now;
         if (timeSpan.TotalSeconds > maxDuration)
